@@ -1,0 +1,22 @@
+using UnityEngine;
+
+public class UpdateVersusCount : MonoBehaviour {
+
+    public UILabel label;
+
+    /// <summary>
+    /// A count of zero leaves the badge's parent as it is; any other count shows it with the
+    /// number.
+    /// </summary>
+    private void Initialized( int count ) {
+		if( count == 0 ) {
+			return;
+		}
+		label.transform.parent.gameObject.SetActive(true);
+        label.text = count.ToString();
+    }
+
+    void Start () {
+		Player.Instance.updatedVersusCount += Initialized;
+    }
+}

@@ -1,0 +1,14 @@
+using UnityEngine;
+
+[RequireComponent(typeof(UILabel))]
+public class VersionModifier : MonoBehaviour {
+
+	/// <summary>
+	/// Shows the version string on the label required on this object.
+	/// </summary>
+	void Awake () {
+		// get our UILabel component
+		var myLabel = GetComponent<UILabel>();
+		myLabel.text = WordLab.Instance.Version;
+	}
+}
