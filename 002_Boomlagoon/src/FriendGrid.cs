@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Facebook;
 using UnityEngine;
 using System.Collections;
 using Boomlagoon.JSON;

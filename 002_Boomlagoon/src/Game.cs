@@ -27,7 +27,8 @@ public class Game : SceneSingleton<Game>
         PickingPrize,
         CountingScores,
         End,
-        ServerFailure
+        ServerFailure,
+        InTutorial
     }
     public enum RoundType
     {
@@ -37,6 +38,14 @@ public class Game : SceneSingleton<Game>
         Versus,
         Cooperative,
         Tutorial
+    }
+    // Listed in Prize.Kind's order, since the picked value becomes the prize kind.
+    public enum BonusType
+    {
+        DOUBLE_COINS,
+        DOUBLE_MASTER_POINTS,
+        TRIPLE_COINS,
+        NONE
     }
     #endregion
 
@@ -187,7 +196,7 @@ public class Game : SceneSingleton<Game>
 		if (ParseUser.CurrentUser == null)
 		{
             PersistentUI.Instance.ShowConfirm("Disconnected", string.Empty, "Try Again", "Play Offline",
-                                              ShowBuyCoinsMenu, GoToOffline);
+                                              Reconnect, GoToOffline);
 		}
         //Not Disconnected
 		else
@@ -257,6 +266,7 @@ public class Game : SceneSingleton<Game>
 
     void ShowBuyCoinsMenu()
     {
+        Application.LoadLevel("Title");
     }
 
     /// <summary>
@@ -339,13 +349,13 @@ public class Game : SceneSingleton<Game>
                                                   "You do not have enough coins to play Master (ranked) mode. You can get coins by playing Basic or by purchasing them. What would you like to do?",
                                                   "Buy Coins",
                                                   "Play Basic",
-                                                  Reconnect,
+                                                  ShowBuyCoinsMenu,
                                                   BeginCountdown);
             }
             else  //Server Error, allow user to reconnect.
             {
                 PersistentUI.Instance.ShowConfirm("Disconnected", string.Empty, "Try Again", "Play Offline",
-                                                  ShowBuyCoinsMenu, GoToBasic);
+                                                  Reconnect, GoToBasic);
             }
         }
 	    else

@@ -470,6 +470,7 @@ public class Player : Singleton<Player>
         boo.Add("rank", 0d);
         boo.Add("pro", 0d);
         MapData(boo);
+        GoldFriends = new PlayerAccount[0];
 
         ParseCloud.CallFunctionAsync<string>("initializeGame", new Dictionary<string, object>())
             .ContinueWith(t =>
@@ -525,6 +526,12 @@ public class Player : Singleton<Player>
             boo.Add("exp", (int)response["exp"].Number);
             boo.Add("rankPoints", (int)response["rankPoints"].Number);
             boo.Add("pro", ParseUser.CurrentUser.Get<bool>("pro"));
+            // The gold friends and the current collection come with the player record.
+            CallOnMainThread(() =>
+            {
+                SetGoldFriends(response["goldFriends"].Array);
+                SetupCollection(response["collection"].Obj);
+            });
 
             // The rank passed in is the rankPoints value from the response.
             Action<int> rankPointsSet = rank =>

@@ -279,8 +279,8 @@ public class ResultsUI : MonoBehaviour
     void OnVersusFinishedRacking()
     {
         FinishedRacking -= OnVersusFinishedRacking;
-        // The victory screen is shown whenever the winner is not Me, and this panel is hidden.
-        if (currentResultsObject.Winner != WordProcessor.Finder.Me)
+        // The victory screen is shown once the match is decided, and this panel is hidden.
+        if (currentResultsObject.Winner != ResultsWinner.None)
         {
             victoryUI.gameObject.SetActive(true);
             victoryUI.SetScore(currentResultsObject.Friend.playersScore + currentResultsObject.Score, currentResultsObject.Winner.ToString(), ShareWithFacebookConfirmed);
@@ -455,13 +455,13 @@ public class ResultsUI : MonoBehaviour
     {
         // Asks the server for share content named after the type, e.g. "GetVersus", then opens the
         // dialog when it answers.
-        IXLALIN.Instance.Fire(IXLALIN.Endpoint("share", "Get"+currentShareType.ToString(), Player.Instance.CurrentCollection.Id.ToString(), SystemInfo.operatingSystem), null,
-            new IXLALIN.SuccessfulResponse(delegate(JSONObject json)
+        BMSAPI.Instance.Fire(BMSAPI.Endpoint("share", "Get"+currentShareType.ToString(), Player.Instance.CurrentCollection.Id.ToString(), SystemInfo.operatingSystem), null,
+            new BMSAPI.SuccessfulResponse(delegate(JSONObject json)
             {
                 shareObject = json;
                 Share();
             }),
-            new IXLALIN.FailedResponse(delegate(JSONObject error)
+            new BMSAPI.FailedResponse(delegate(JSONObject error)
             {
                 Logger.Log("Error on share send: " + error.ToString());
             })
@@ -503,11 +503,11 @@ public class ResultsUI : MonoBehaviour
         if (currentShareType == ShareType.Collection)
             id = Player.Instance.CurrentCollection.Id.ToString();
 
-        IXLALIN.Instance.Fire(IXLALIN.Endpoint("share", currentShareType.ToString(), id, url), null,
-            new IXLALIN.SuccessfulResponse(delegate(JSONObject json)
+        BMSAPI.Instance.Fire(BMSAPI.Endpoint("share", currentShareType.ToString(), id, url), null,
+            new BMSAPI.SuccessfulResponse(delegate(JSONObject json)
             {
             }),
-            new IXLALIN.FailedResponse(delegate(JSONObject error)
+            new BMSAPI.FailedResponse(delegate(JSONObject error)
             {
                 Logger.Log("Error on share send: " + error.ToString());
             })

@@ -515,6 +515,8 @@ public class TutorialLogic : MonoBehaviour {
 
 	public void EndTutorialPlayButtonClicked()
 	{
+		Game.PrepareNextRound(Game.RoundType.Basic);
+		Application.LoadLevel("Play");
 	}
 
 	public void EndTutorialMainMenuButtonClicked()
