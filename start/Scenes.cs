@@ -343,7 +343,7 @@ public static class Scenes
 		Label("Label", submit, "Submit");
 
 		ScoreManager score = Add<ScoreManager>("ScoreManager", null);
-		score.letterCountScores = new[] { 0, 0, 1, 2, 4, 6, 9, 12, 16, 20 };
+		score.letterCountScores = new[] { 0, 0, 0, 5, 10, 20, 35, 50 };
 		score.scoreLabel = Label("ScoreLabel", camera);
 		return game;
 	}

@@ -232,7 +232,8 @@ public class Game : SceneSingleton<Game>
                 // FacebookDB.CallOnMainThread.
                 ParseCloud.CallFunctionAsync<string>("startRound_Master", new Dictionary<string, object>()).ContinueWith(t =>
                 {
-                    if (null != t.Exception)
+                    // A refusal for want of coins names them; any other failure is a server error.
+                    if (null != t.Exception && !t.Exception.ToString().Contains(" coins "))
                     {
                         Logger.Exception(t.Exception);
                         InternalServerError();
@@ -244,7 +245,7 @@ public class Game : SceneSingleton<Game>
                     {
                         FacebookDB.CallOnMainThread(() =>
                         {
-                            ServerRoundStartFailed(t.Result.ToString().Contains(" coins "));
+                            ServerRoundStartFailed(t.IsFaulted && t.Exception.ToString().Contains(" coins "));
                         });
                     }
                     else

@@ -46,7 +46,7 @@ public static class GameServer
 		switch (name)
 		{
 			case "getPlayer":
-				return Json("coins", coins, "tokens", bank["tokens"], "exp", exp, "rankPoints", bank["rankPoints"], "goldFriends", bank["goldFriends"],
+				return Json("coins", coins, "tokens", bank["tokens"], "exp", exp, "rankPoints", bank["rankPoints"], "goldFriends", Store.Field(Store.Find("_User", user.ObjectId), "goldFriends") ?? new List<object>(),
 					"collection", Collection((int)Math.Min(exp / 1000, collections.Length - 1) + 1));
 			case "startRound_Master":
 				if (coins < MasterRoundCost) throw new ParseException("You have " + coins + " coins but a Master round costs " + MasterRoundCost + ".");
@@ -184,7 +184,7 @@ public static class GameServer
 	static Dictionary<string, object> Bank(string userId)
 	{
 		Dictionary<string, object> bank = Store.Rows("Bank").FirstOrDefault(r => Store.Key(r["user"]) == userId);
-		if (bank == null) Store.Put("Bank", bank = new Dictionary<string, object> { { "user", Store.Pointer("_User", userId) }, { "coins", (long)StartingCoins }, { "tokens", 0L }, { "exp", 0L }, { "rankPoints", 0L }, { "goldFriends", new List<object>() } });
+		if (bank == null) Store.Put("Bank", bank = new Dictionary<string, object> { { "user", Store.Pointer("_User", userId) }, { "coins", (long)StartingCoins }, { "tokens", 0L }, { "exp", 0L }, { "rankPoints", 0L } });
 		return bank;
 	}
 
