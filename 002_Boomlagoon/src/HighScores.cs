@@ -13,7 +13,7 @@ public class HighScores {
 
 	}
 
-	public void GetMyTopScores(int hours, int limit) {
+	public void GetWorldTopScores(int hours, int limit) {
 		// Get general scores and avg scores
 		TimeSpan timeDifference = new TimeSpan(7, 0, 0, 0);
 		DateTime previousWeek = DateTime.UtcNow.Subtract(timeDifference);
@@ -29,12 +29,12 @@ public class HighScores {
 				return;
 			}
 			FacebookDB.CallOnMainThread(delegate() {
-				ReceivedMyTopScores(t.Result);
+				ReceivedTopScores(t.Result);
 			});
 		});
 	}
 
-	public void GetWorldTopScores(int hours, int limit) {
+	public void GetMyTopScores(int hours, int limit) {
 		if(ParseUser.CurrentUser == null) {
 			return;
 		}
@@ -51,7 +51,7 @@ public class HighScores {
 				return;
 			}
 			FacebookDB.CallOnMainThread(delegate() {
-				ReceivedTopScores(t.Result);
+				ReceivedMyTopScores(t.Result);
 			});
 		});
 	}
