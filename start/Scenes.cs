@@ -494,8 +494,12 @@ public static class Scenes
 		GameObject submit;
 		Game game = Round(camera, out grid, out wordProcessor, out submit);
 		wordProcessor.wordLabel.gameObject.SetActive(false);
-		Tween<TweenPosition>(submit, 0.5f).to = new Vector3(20, 0, 0);
-		Tween<TweenColor>(Add<UISprite>("Sprite", submit).gameObject, 0.5f).to = Color.red;
+		TweenPosition jiggle = Tween<TweenPosition>(submit, 0.5f);
+		jiggle.to = new Vector3(20, 0, 0);
+		jiggle.animationCurve = new AnimationCurve(new Keyframe(0f, 0f), new Keyframe(0.25f, 1f), new Keyframe(0.75f, -1f), new Keyframe(1f, 0f));
+		TweenColor flash = Tween<TweenColor>(Add<UISprite>("Sprite", submit).gameObject, 0.5f);
+		flash.to = Color.red;
+		flash.animationCurve = new AnimationCurve(new Keyframe(0f, 0f), new Keyframe(0.5f, 1f), new Keyframe(1f, 0f));
 
 		GameObject container = Obj("TutorialContainer", camera);
 		TutorialLogic tutorial = container.AddComponent<TutorialLogic>();
@@ -512,6 +516,7 @@ public static class Scenes
 		Label("Message", background, "Hello fellow chemist!\n\nPress me to continue");
 
 		tutorial.timerObject = Label("Timer", camera, "60").gameObject;
+		tutorial.timerObject.transform.localPosition = new Vector3(0, 400, 0);
 		Tween<TweenScale>(tutorial.timerObject, 0.3f);
 		tutorial.timerObject.SetActive(false);
 		tutorial.powerUpUI = Obj("PowerupUI", camera);
@@ -521,15 +526,21 @@ public static class Scenes
 		tutorial.powerUpUI.SetActive(false);
 		tutorial.fullScreenDim = Add<UISprite>("FullScreenDim", container).gameObject;
 		tutorial.highlightShadows = Obj("HighlightShadows", container);
-		tutorial.highlightShadows.AddComponent<UIAnchor>();
-		Tween<TweenAlpha>(Add<UISprite>("Top", tutorial.highlightShadows).gameObject, 0.3f).from = 0f;
-		Tween<TweenAlpha>(Add<UISprite>("Bottom", tutorial.highlightShadows).gameObject, 0.3f).from = 0f;
+		tutorial.highlightShadows.AddComponent<UIAnchor>().runOnlyOnce = false;
+		foreach (string side in new[] { "Top", "Bottom" })
+		{
+			UISprite shadow = Add<UISprite>(side, tutorial.highlightShadows);
+			shadow.alpha = 0f;
+			Tween<TweenAlpha>(shadow.gameObject, 0.3f).from = 0f;
+		}
 		tutorial.endTutorialButtons = Obj("EndButtons", container);
-		tutorial.buttonPlay = PlainButton("PlayButton", tutorial.endTutorialButtons, Call(tutorial, "EndTutorialPlayButtonClicked")).gameObject;
-		tutorial.buttonMainMenu = PlainButton("MainMenuButton", tutorial.endTutorialButtons, Call(tutorial, "EndTutorialMainMenuButtonClicked")).gameObject;
-		tutorial.buttonRestartTutorial = PlainButton("RestartButton", tutorial.endTutorialButtons, Call(tutorial, "EndTutorialRestartTutorialButtonClicked")).gameObject;
+		Label("Label", tutorial.buttonPlay = PlainButton("PlayButton", tutorial.endTutorialButtons, Call(tutorial, "EndTutorialPlayButtonClicked")).gameObject, "Play");
+		Label("Label", tutorial.buttonMainMenu = PlainButton("MainMenuButton", tutorial.endTutorialButtons, Call(tutorial, "EndTutorialMainMenuButtonClicked")).gameObject, "Main Menu");
+		Label("Label", tutorial.buttonRestartTutorial = PlainButton("RestartButton", tutorial.endTutorialButtons, Call(tutorial, "EndTutorialRestartTutorialButtonClicked")).gameObject, "Restart");
 		tutorial.endTutorialButtons.SetActive(false);
-		tutorial.buttonSkipTutorial = PlainButton("SkipButton", container, Call(tutorial, "SkipPressed")).gameObject;
+		Label("Label", tutorial.buttonSkipTutorial = PlainButton("SkipButton", container, Call(tutorial, "SkipPressed")).gameObject, "Skip");
+		foreach (GameObject b in new[] { background, tutorial.buttonPlay, tutorial.buttonMainMenu, tutorial.buttonRestartTutorial, tutorial.buttonSkipTutorial })
+			UIEventListener.Get(b).onClick += tutorial.PlayButtonClick;
 		tutorial.audioSource = container.AddComponent<AudioSource>();
 		tutorial.buttonClickSound = Clip("pop");
 		tutorial.popInSound = Clip("popIn");
