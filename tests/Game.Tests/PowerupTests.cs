@@ -74,6 +74,7 @@ public class PowerupTests : GameTest
 		Assert.Equal(28 + 30, ScoreManager.Instance.Score);
 		Assert.Equal(Cube(5).transform.position - Vector3.forward, EngineHost.Find("MultiplierParticles").transform.position);
 
+		GameGrid.Instance.ReplaceCubes(GameGrid.Instance.FindObstructions(), true, null);
 		Cube(12).MakeObstruction();
 		Wait(3);
 		Click("Bomb");
