@@ -106,7 +106,7 @@ public class OnlineTests : GameTest
 	{
 		StartToTitle();
 		LogIn();
-		GameServer.Config["doubleCoins"] = 100;
+		GameServer.Config["doubleCoins"] = 101;
 		EngineHost.Run(() => ParseConfig.GetAsync());
 		Click("BasicButton");
 		Click("ConfirmPowerups");
