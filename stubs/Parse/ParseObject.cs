@@ -101,7 +101,7 @@ namespace Parse
 
 		internal ParseUser() : base("_User") { }
 
-		/// <summary>The user signed in through ParseFacebookUtils, kept in the store between starts.</summary>
+		/// <summary>The user signed in through ParseFacebookUtils, kept in the store between starts while the device's Facebook user is theirs.</summary>
 		public static ParseUser CurrentUser
 		{
 			get
@@ -113,7 +113,7 @@ namespace Parse
 						loaded = true;
 						string id = Store.Field(Store.Db, "currentUser") as string;
 						Dictionary<string, object> row = id == null ? null : Store.Find("_User", id);
-						if (row != null) current = (ParseUser)FromRow("_User", row);
+						if (row != null && Store.FacebookId(row) == (string)Prime31.FacebookAccounts.User()["id"]) current = (ParseUser)FromRow("_User", row);
 					}
 					return current;
 				}

@@ -44,23 +44,30 @@ namespace Prime31
 			File.WriteAllText(SessionFile, session.ToJsonString());
 		}
 
-		/// <summary>The account of the open session, else null.</summary>
+		/// <summary>The account of the open session, else null; a session kept for another account than the device's user is not open.</summary>
 		internal static JsonNode SignedIn()
 		{
 			JsonObject s = Session();
-			return s["expires"] != null && (long)s["expires"] > DateTime.UtcNow.Ticks ? Find((string)s["account"]) : null;
+			return s["expires"] != null && (long)s["expires"] > DateTime.UtcNow.Ticks && (string)s["account"] == (string)User()["id"] ? Find((string)s["account"]) : null;
 		}
 
-		/// <summary>Opens a session for the account FACEBOOK_ACCOUNT names (an index or an id; else the first).</summary>
-		internal static JsonNode LogIn(string[] permissions)
+		/// <summary>The device's user: the account FACEBOOK_ACCOUNT names (an index or an id; else the first).</summary>
+		internal static JsonNode User()
 		{
 			string chosen = Environment.GetEnvironmentVariable("FACEBOOK_ACCOUNT");
 			int index;
 			JsonNode account = string.IsNullOrEmpty(chosen) ? All[0] : Find(chosen) ?? (int.TryParse(chosen, out index) && index >= 0 && index < All.Count ? All[index] : null);
 			if (account == null) throw new ArgumentException("FACEBOOK_ACCOUNT names no account: " + chosen);
+			return account;
+		}
+
+		/// <summary>Opens a session for the device's user, with what they granted the app before (here, else as their account holds).</summary>
+		internal static JsonNode LogIn(string[] permissions)
+		{
+			JsonNode account = User();
 			string id = (string)account["id"], token = "EAA" + Guid.NewGuid().ToString("N");
 			JsonObject s = Session();
-			IEnumerable<string> granted = (string)s["account"] == id ? Permissions(s) : new string[0];
+			IEnumerable<string> granted = (string)s["account"] == id ? Permissions(s) : Permissions(account.AsObject());
 			s["account"] = id;
 			s["token"] = token;
 			s["expires"] = DateTime.UtcNow.AddDays(60).Ticks;
