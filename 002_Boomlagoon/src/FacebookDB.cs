@@ -589,6 +589,10 @@ public class FacebookDB: MonoBehaviour {
 		if(!string.IsNullOrEmpty(picture))
 			shareProperties.Add("picture", picture);
 		
+		// The callback hears of the post once, with the shared link.
+		Action<Dictionary<string, object>> shared = null;
+		shared = post => { FacebookManager.shareDialogSucceededEvent -= shared; callback(link); };
+		FacebookManager.shareDialogSucceededEvent += shared;
 		FacebookAndroid.showFacebookShareDialog(shareProperties);
 	}
 
