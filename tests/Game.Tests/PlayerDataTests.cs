@@ -49,7 +49,9 @@ public class PlayerDataTests : GameTest
 		bool published = false;
 		EngineHost.Run(() => fb.PublishLogin(() => published = true));
 		Assert.True(published);
-		EngineHost.Run(() => fb.ShareToFacebookDialog("http://x/1", "Ada scored", null, "", null));
+		string shared = null;
+		EngineHost.Run(() => fb.ShareToFacebookDialog("http://x/1", "Ada scored", null, "", link => shared = link));
+		Assert.Equal("http://x/1", shared);
 		Click("InviteFriendsButton");
 
 		EtceteraDB device = EtceteraDB.Instance;
