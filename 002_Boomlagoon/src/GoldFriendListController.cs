@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using Boomlagoon.JSON;
 using Parse;
 using UnityEngine;
@@ -46,19 +47,19 @@ public class GoldFriendListController : MonoBehaviour
 
     public void SelectFriend(GoldFriendButton button)
     {
-        JSONArray ids = new JSONArray();
-        System.Collections.Generic.List<object> saved = new System.Collections.Generic.List<object>();
+        List<object> saved = new List<object>();
         foreach (PlayerAccount account in Player.Instance.GoldFriends)
         {
-            ids.Add("fb:" + account.FacebookId);
+            saved.Add("fb:" + account.FacebookId);
         }
         if (!IsGoldFriend(button.Me.account.FacebookId))
         {
-            ids.Add("fb:" + button.Me.account.FacebookId);
+            saved.Add("fb:" + button.Me.account.FacebookId);
         }
-        foreach (JSONValue id in ids)
+        JSONArray ids = new JSONArray();
+        foreach (string id in saved)
         {
-            saved.Add(id.Str);
+            ids.Add(id);
         }
         Player.Instance.SetGoldFriends(ids);
         if (ParseUser.CurrentUser != null)
