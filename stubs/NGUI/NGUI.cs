@@ -34,8 +34,6 @@ public class EventDelegate : ICopiedWithPrefab
 		foreach (EventDelegate d in list.ToArray()) d.Execute();
 	}
 
-	public static void Add(List<EventDelegate> list, Callback call) { list.Add(new EventDelegate(call)); }
-
 	object ICopiedWithPrefab.CopyFor(Dictionary<UnityEngine.Object, UnityEngine.Object> map)
 	{
 		return callback != null ? this : new EventDelegate((MonoBehaviour)Engine.CopyValue(target, map), methodName);

@@ -325,12 +325,6 @@ namespace UnityEngine
 				if (!co.done && !co.owner.destroyed && Ready(co, endOfFrame)) Step(co);
 			coroutines.RemoveAll(co => co.done || co.owner.destroyed);
 		}
-
-		internal static IEnumerator InvokeLater(MonoBehaviour owner, string methodName, float time)
-		{
-			yield return new WaitForSeconds(time);
-			owner.SendMessage(methodName);
-		}
 		#endregion
 
 		#region Prefabs

@@ -197,12 +197,11 @@ namespace UnityEngine
 		static void Touch(Vector3 down, Vector3 up)
 		{
 			Input.mousePosition = down;
-			Input.mouseDown = Input.mouseHeld = true;
+			Input.mouseDown = true;
 			Frame();
 			Input.mouseDown = false;
 			Input.mousePosition = up;
 			Input.mouseUp = true;
-			Input.mouseHeld = false;
 			Frame();
 			Input.mouseUp = false;
 			Settle();

@@ -38,8 +38,6 @@ namespace UnityEngine
 
 		public override int GetHashCode() { return System.Runtime.CompilerServices.RuntimeHelpers.GetHashCode(this); }
 
-		public int GetInstanceID() { return GetHashCode(); }
-
 		public override string ToString() { return name + " (" + GetType().Name + ")"; }
 
 		public static void Destroy(Object obj) { Destroy(obj, 0f); }
@@ -47,11 +45,6 @@ namespace UnityEngine
 		public static void Destroy(Object obj, float t)
 		{
 			if (!IsNull(obj)) Engine.ScheduleDestroy(obj, t);
-		}
-
-		public static void DestroyImmediate(Object obj)
-		{
-			if (!IsNull(obj)) Engine.DestroyNow(obj);
 		}
 
 		public static void DontDestroyOnLoad(Object target)
@@ -102,14 +95,13 @@ namespace UnityEngine
 
 		public GameObject() : this("New Game Object") { }
 
-		public GameObject(string name, params Type[] types)
+		public GameObject(string name)
 		{
 			this.name = name;
 			ownTransform = new Transform();
 			ownTransform.Attach(this);
 			components.Add(ownTransform);
 			Engine.Register(this);
-			foreach (Type t in types) AddComponent(t);
 		}
 
 		public GameObject gameObject { get { return this; } }
@@ -162,14 +154,6 @@ namespace UnityEngine
 			return list.ToArray();
 		}
 
-		public T GetComponentInChildren<T>()
-		{
-			T[] all = GetComponentsInChildren<T>();
-			return all.Length > 0 ? all[0] : default(T);
-		}
-
-		public T[] GetComponentsInChildren<T>() { return GetComponentsInChildren<T>(false); }
-
 		public T[] GetComponentsInChildren<T>(bool includeInactive)
 		{
 			List<T> list = new List<T>();
@@ -185,8 +169,6 @@ namespace UnityEngine
 		}
 
 		public void SendMessage(string methodName) { SendMessage(methodName, null, SendMessageOptions.RequireReceiver); }
-		public void SendMessage(string methodName, object value) { SendMessage(methodName, value, SendMessageOptions.RequireReceiver); }
-		public void SendMessage(string methodName, SendMessageOptions options) { SendMessage(methodName, null, options); }
 
 		public void SendMessage(string methodName, object value, SendMessageOptions options)
 		{
@@ -207,8 +189,6 @@ namespace UnityEngine
 		public AudioSource audio { get { return GetComponent<AudioSource>(); } }
 		public Animation animation { get { return GetComponent<Animation>(); } }
 		public ParticleSystem particleSystem { get { return GetComponent<ParticleSystem>(); } }
-		public Collider collider { get { return GetComponent<Collider>(); } }
-		public Camera camera { get { return GetComponent<Camera>(); } }
 
 		/// <summary>
 		/// Finds an active object by name, or by a path of names ending in it ("a/b/c").
@@ -244,22 +224,15 @@ namespace UnityEngine
 		public string tag { get { return owner.tag; } set { owner.tag = value; } }
 
 		public T GetComponent<T>() { return owner.GetComponent<T>(); }
-		public Component GetComponent(Type type) { return owner.GetComponent(type); }
 		public T[] GetComponents<T>() { return owner.GetComponents<T>(); }
-		public T GetComponentInChildren<T>() { return owner.GetComponentInChildren<T>(); }
-		public T[] GetComponentsInChildren<T>() { return owner.GetComponentsInChildren<T>(); }
 		public T[] GetComponentsInChildren<T>(bool includeInactive) { return owner.GetComponentsInChildren<T>(includeInactive); }
 
 		public void SendMessage(string methodName) { owner.SendMessage(methodName); }
-		public void SendMessage(string methodName, object value) { owner.SendMessage(methodName, value); }
-		public void SendMessage(string methodName, object value, SendMessageOptions options) { owner.SendMessage(methodName, value, options); }
 
 		public Renderer renderer { get { return owner.renderer; } }
 		public AudioSource audio { get { return owner.audio; } }
 		public Animation animation { get { return owner.animation; } }
 		public ParticleSystem particleSystem { get { return owner.particleSystem; } }
-		public Collider collider { get { return owner.collider; } }
-		public Camera camera { get { return owner.camera; } }
 	}
 
 	public class Behaviour : Component
@@ -280,8 +253,6 @@ namespace UnityEngine
 
 	public class MonoBehaviour : Behaviour
 	{
-		public bool useGUILayout = true;
-
 		public Coroutine StartCoroutine(IEnumerator routine) { return Engine.StartCoroutine(this, routine, null); }
 
 		public Coroutine StartCoroutine(string methodName) { return StartCoroutine(methodName, null); }
@@ -300,11 +271,6 @@ namespace UnityEngine
 
 		public void StopCoroutine(string methodName) { Engine.StopCoroutines(this, methodName); }
 
-		public void StopAllCoroutines() { Engine.StopCoroutines(this, null); }
-
-		public void Invoke(string methodName, float time) { StartCoroutine(Engine.InvokeLater(this, methodName, time)); }
-
-		public static void print(object message) { Debug.Log(message); }
 	}
 
 	public class Transform : Component, IEnumerable
@@ -321,8 +287,6 @@ namespace UnityEngine
 			get { return parentTransform; }
 			set { SetParent(value, true); }
 		}
-
-		public void SetParent(Transform newParent) { SetParent(newParent, true); }
 
 		public void SetParent(Transform newParent, bool worldPositionStays)
 		{
@@ -350,12 +314,6 @@ namespace UnityEngine
 		{
 			get { return parentTransform == null ? localEulerAngles : parentTransform.eulerAngles + localEulerAngles; }
 			set { localEulerAngles = parentTransform == null ? value : value - parentTransform.eulerAngles; }
-		}
-
-		public Quaternion localRotation
-		{
-			get { return Quaternion.Euler(localEulerAngles); }
-			set { localEulerAngles = value.eulerAngles; }
 		}
 
 		public Quaternion rotation
@@ -396,13 +354,6 @@ namespace UnityEngine
 		}
 
 		public Transform FindChild(string path) { return Find(path); }
-
-		public bool IsChildOf(Transform other)
-		{
-			for (Transform t = this; t != null; t = t.parentTransform)
-				if (t == other) return true;
-			return false;
-		}
 
 		public IEnumerator GetEnumerator() { return children.ToArray().GetEnumerator(); }
 	}

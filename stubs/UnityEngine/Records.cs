@@ -34,7 +34,6 @@ namespace UnityEngine
 	{
 		public string name;
 		public float time;
-		public float speed = 1f;
 	}
 
 	public class Animation : Behaviour
@@ -54,8 +53,6 @@ namespace UnityEngine
 				return state;
 			}
 		}
-
-		public void AddClip(AnimationClip newClip, string newName) { this[newName].name = newName; }
 
 		public bool Play() { return Play(clip == null ? playing : clip.name); }
 
@@ -83,7 +80,6 @@ namespace UnityEngine
 		public Material(Material source) { color = source.color; mainTexture = source.mainTexture; renderQueue = source.renderQueue; }
 
 		public void SetColor(string propertyName, Color value) { colors[propertyName] = value; }
-		public Color GetColor(string propertyName) { Color c; return colors.TryGetValue(propertyName, out c) ? c : Color.white; }
 		public void SetTextureOffset(string propertyName, Vector2 offset) { mainTextureOffset = offset; }
 		public void SetTextureScale(string propertyName, Vector2 scale) { mainTextureScale = scale; }
 	}
@@ -104,8 +100,6 @@ namespace UnityEngine
 
 		public Material[] sharedMaterials { get { return new[] { sharedMaterial }; } }
 	}
-
-	public class MeshRenderer : Renderer { }
 
 	public class ParticleSystem : Component
 	{
@@ -212,6 +206,5 @@ namespace UnityEngine
 	public static class SystemInfo
 	{
 		public static string operatingSystem { get { return Environment.OSVersion.Platform.ToString(); } }
-		public static string deviceUniqueIdentifier { get { return Environment.MachineName; } }
 	}
 }

@@ -22,10 +22,8 @@ namespace UnityEngine
 	public static class Application
 	{
 		public static RuntimePlatform platform { get { return RuntimePlatform.Android; } }
-		public static bool isEditor { get { return false; } }
 		public static int loadedLevel { get { return Engine.loadedLevel; } }
 		public static string loadedLevelName { get { return Engine.SceneName(Engine.loadedLevel); } }
-		public static string persistentDataPath { get { return EngineHost.DataFolder; } }
 
 		public static void LoadLevel(int index) { Engine.LoadLevel(index); }
 
@@ -37,8 +35,6 @@ namespace UnityEngine
 		}
 
 		public static void OpenURL(string url) { EngineHost.Print("OpenURL " + url); }
-
-		public static void Quit() { EngineHost.Print("Quit"); }
 	}
 
 	public static class Debug
@@ -80,25 +76,22 @@ namespace UnityEngine
 		public static float Range(float min, float max) { return min + (float)generator.NextDouble() * (max - min); }
 	}
 
-	public enum KeyCode { None, Backspace, Return, Escape, Space, Menu, Mouse0 }
+	public enum KeyCode { None, Escape, Space }
 
 	public static class Input
 	{
 		internal static HashSet<KeyCode> keysDown = new HashSet<KeyCode>();
-		internal static bool mouseDown, mouseUp, mouseHeld;
+		internal static bool mouseDown, mouseUp;
 
 		public static Vector3 mousePosition;
 		public static bool GetMouseButtonDown(int button) { return button == 0 && mouseDown; }
 		public static bool GetMouseButtonUp(int button) { return button == 0 && mouseUp; }
-		public static bool GetMouseButton(int button) { return button == 0 && mouseHeld; }
 		public static bool GetKeyDown(KeyCode key) { return keysDown.Contains(key); }
-		public static bool anyKeyDown { get { return keysDown.Count > 0 || mouseDown; } }
 	}
 
 	public class Collider : Component
 	{
 		public bool enabled = true;
-		public bool isTrigger;
 	}
 
 	public class BoxCollider : Collider
@@ -116,9 +109,6 @@ namespace UnityEngine
 
 	public class Camera : Behaviour
 	{
-		public bool orthographic;
-		public float orthographicSize = 1f;
-
 		/// <summary>The enabled camera tagged MainCamera, else the first enabled camera.</summary>
 		public static Camera main
 		{
@@ -184,9 +174,7 @@ namespace UnityEngine
 
 		public static void SetInt(string key, int value) { Set(key, value); }
 		public static void SetString(string key, string value) { Set(key, value); }
-		public static void SetFloat(string key, float value) { Set(key, value); }
 
-		public static int GetInt(string key) { return GetInt(key, 0); }
 		public static int GetInt(string key, int defaultValue)
 		{
 			JsonElement e;
@@ -200,16 +188,6 @@ namespace UnityEngine
 			return Values.TryGetValue(key, out e) && e.ValueKind == JsonValueKind.String ? e.GetString() : defaultValue;
 		}
 
-		public static float GetFloat(string key, float defaultValue)
-		{
-			JsonElement e;
-			return Values.TryGetValue(key, out e) && e.ValueKind == JsonValueKind.Number ? e.GetSingle() : defaultValue;
-		}
-
-		public static bool HasKey(string key) { return Values.ContainsKey(key); }
-
-		public static void DeleteKey(string key) { Values.Remove(key); Save(); }
-
 		public static void Save()
 		{
 			Directory.CreateDirectory(EngineHost.DataFolder);
@@ -222,7 +200,7 @@ namespace UnityEngine
 	/// handler registered for its start; any other address gives an error. The answer is ready
 	/// when the request is made, and a coroutine that yields it resumes on the next frame.
 	/// </summary>
-	public class WWW : IDisposable
+	public class WWW
 	{
 		/// <summary>Answers a request; an exception thrown here becomes the request's error.</summary>
 		public delegate string Handler(string url, byte[] postData);
@@ -263,9 +241,6 @@ namespace UnityEngine
 		public byte[] bytes { get; private set; }
 		public string text { get { return Encoding.UTF8.GetString(bytes); } }
 		public bool isDone { get { return true; } }
-		public float progress { get { return 1f; } }
 		public Texture2D texture { get { return error == null ? new Texture2D(64, 64) { name = url } : null; } }
-
-		public void Dispose() { }
 	}
 }
