@@ -84,16 +84,16 @@ public class AchievementObject : MonoBehaviour
 			CoinsText.enabled=true;
 			CoinsText.text= CoinRewardAmount + " Coins Earned";
 			AchievementText.transform.localPosition = new Vector3(TextPositionSide.x, TextPositionSide.y, AchievementText.transform.localPosition.z);
-			AchievementText.width = (int)TextPositionFull.width;
-			AchievementText.height = (int)TextPositionFull.height;
+			AchievementText.width = (int)TextPositionSide.width;
+			AchievementText.height = (int)TextPositionSide.height;
 		}
 		else
 		{
 			CoinIcon.enabled=false;
 			CoinsText.enabled=false;
 			AchievementText.transform.localPosition = new Vector3(TextPositionFull.x, TextPositionFull.y, AchievementText.transform.localPosition.z);
-			AchievementText.width = (int)TextPositionSide.width;
-			AchievementText.height = (int)TextPositionSide.height;
+			AchievementText.width = (int)TextPositionFull.width;
+			AchievementText.height = (int)TextPositionFull.height;
 		}
 
 		// Both coroutines are stopped by name, so a new banner restarts the show rather than

@@ -244,7 +244,7 @@ public class FacebookDB: MonoBehaviour {
 		{
 			if(userInfo.ContainsKey("verified"))
 			{
-				return (string)userInfo["verified"];
+				return userInfo["verified"].ToString();
 			}
 			
 			return string.Empty;
@@ -314,11 +314,14 @@ public class FacebookDB: MonoBehaviour {
 				FacebookAndroid.loginWithReadPermissions(permissions);				
 			}
 
-			StartCoroutine(WaitForFBConnection());
+			StartCoroutine(WaitForFBConnection(callback));
 		}	
 	}
 	
-	public IEnumerator WaitForFBConnection()
+	/// <summary>
+	/// The login's own callback is removed once it has heard the outcome, as on the valid-session path.
+	/// </summary>
+	public IEnumerator WaitForFBConnection(SimpleCallback callback = null)
 	{
 		bool success = false;
 
@@ -349,6 +352,11 @@ public class FacebookDB: MonoBehaviour {
 			// An empty string means success and any other text is the error message;
 			// userInfoReceived follows the same convention.
 			loginCallback(success ? string.Empty : "Login timed out, took longer than " + loginTimeoutTime.ToString() + " seconds.");
+		}
+
+		if(callback != null)
+		{
+			loginCallback -= callback;
 		}
 
 		if(success)

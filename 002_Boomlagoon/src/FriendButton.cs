@@ -18,8 +18,7 @@ public class FriendButton : MonoBehaviour
         Me = pulledFriend;
         friendName.text = Me.account.Name;
         if (pulledFriend.losses > 0 || pulledFriend.wins > 0) {
-            // Losses are written before wins in this label.
-            this.myWinLoss.text = "Win/Loss: " + pulledFriend.losses + "/" + pulledFriend.wins;
+            this.myWinLoss.text = "Win/Loss: " + pulledFriend.wins + "/" + pulledFriend.losses;
         } else {
             this.myWinLoss.text = string.Empty;
         }

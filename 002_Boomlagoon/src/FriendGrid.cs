@@ -108,13 +108,15 @@ public class FriendGrid : MonoBehaviour
                             friends[i].wins = (int)round.Obj["wins_b"].Number;
                             friends[i].losses = (int)round.Obj["wins_a"].Number;
 
-                            if (currentB.ContainsKey("words")) {
+                            if (currentB != null && currentB.ContainsKey("words")) {
                                 var wrdA = new List<string>();
                                 foreach (JSONValue wrd in currentB["words"].Array) {
                                     wrdA.Add(wrd.Str);
                                 }
                                 friends[i].words = wrdA.ToArray();
-                                Logger.Log("Top word: " + friends[i].words[0]);
+                                if (friends[i].words.Length > 0) {
+                                    Logger.Log("Top word: " + friends[i].words[0]);
+                                }
                             }
                         } else { // This friend data is on B
                             // As side B, turn 2 marks a current match; the scores come from the
@@ -130,13 +132,15 @@ public class FriendGrid : MonoBehaviour
                             friends[i].wins = (int)round.Obj["wins_a"].Number;
                             friends[i].losses = (int)round.Obj["wins_b"].Number;
 
-                            if (currentA.ContainsKey("words")) {
+                            if (currentA != null && currentA.ContainsKey("words")) {
                                 var wrdA = new List<string>();
                                 foreach (JSONValue wrd in currentA["words"].Array) {
                                     wrdA.Add(wrd.Str);
                                 }
                                 friends[i].words = wrdA.ToArray();
-                                Logger.Log("Top word: " + friends[i].words[0]);
+                                if (friends[i].words.Length > 0) {
+                                    Logger.Log("Top word: " + friends[i].words[0]);
+                                }
                             }
 							
                         }

@@ -182,6 +182,8 @@ public class Game : SceneSingleton<Game>
     /// </summary>
     public void BeginGame()
     {
+        // Recorded here too, so a start that fails before ServerRoundStarted restores these coins.
+        startingCoins = Player.Instance.Coins;
         JSONObject jsonParams = new JSONObject();
 
         if (TypeOfRound == RoundType.Versus || TypeOfRound == RoundType.Cooperative)
@@ -637,10 +639,11 @@ public class Game : SceneSingleton<Game>
     #endregion
     #region Update
     /// <summary>
-    /// Actions queued from background threads. Update runs them and clears the list on Unity's main
-    /// thread.
+    /// Actions queued from background threads under a lock. Update runs them and clears the list on
+    /// Unity's main thread.
     /// </summary>
     private List<Action> mainThreadCalls = new List<Action>();
+    private object mainThreadCallsMutex = new object();
 
 	void Update()
 	{
@@ -648,12 +651,15 @@ public class Game : SceneSingleton<Game>
 
         if (mainThreadCalls.Count > 0)
         {
-            foreach (var action in mainThreadCalls)
+            lock (mainThreadCallsMutex)
             {
-                action();
-            }
+                foreach (var action in mainThreadCalls)
+                {
+                    action();
+                }
 
-            mainThreadCalls.Clear();
+                mainThreadCalls.Clear();
+            }
         }
 
 
@@ -661,7 +667,10 @@ public class Game : SceneSingleton<Game>
 
     void CallOnMainThread(Action action)
     {
-        mainThreadCalls.Add(action);
+        lock (mainThreadCallsMutex)
+        {
+            mainThreadCalls.Add(action);
+        }
     }
     #endregion
     #endregion

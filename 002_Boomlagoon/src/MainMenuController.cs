@@ -233,6 +233,11 @@ public class MainMenuController : MonoBehaviour
 		}
 	}
 
+	void OnDestroy() {
+		Facebooker.loginSuccess -= EnableFacebookMenu;
+		Facebooker.loginFailed -= FailedLoginAttempt;
+	}
+
 	private void TurnOffObjectsTransition() {
 		GoldFriends.SetActive(false);
 	}

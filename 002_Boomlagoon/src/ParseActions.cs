@@ -29,6 +29,13 @@ public class ParseActions {
                 if (!t.Exception.ToString().ToLower().Contains("no results matched the query"))
                 {
                     Logger.Exception(t.Exception);
+                    if (error != null)
+                    {
+                        FacebookDB.CallOnMainThread(() =>
+                        {
+                            error(t.Exception);
+                        });
+                    }
                     return;
                 }
 
@@ -144,13 +151,13 @@ public class ParseActions {
             {
                 Logger.Exception(t.Exception);
                 if(error != null) {
-                    error(t.Exception);    
+                    FacebookDB.CallOnMainThread(() => error(t.Exception));
                 }
                 return;
             }
            
             if(success != null) {
-                success(t.Result + 1);
+                FacebookDB.CallOnMainThread(() => success(t.Result + 1));
             }
         });
     }

@@ -370,9 +370,9 @@ public class Player : Singleton<Player>
     public int PricesVersion { get; private set; }
 
     /// <summary>
-    /// True only once the account_id key exists and reads as a positive number.
+    /// True only once the account_id key exists and holds a positive number or a Parse object id.
     /// </summary>
-    public bool Available { get { return Data.ContainsKey("account_id") && UserId > 0; } }
+    public bool Available { get { return Data.ContainsKey("account_id") && (UserId > 0 || !string.IsNullOrEmpty(Data["account_id"].Str)); } }
 
 
     protected override void Awake()
@@ -380,7 +380,8 @@ public class Player : Singleton<Player>
         base.Awake();
         Instance = this;
         DontDestroyOnLoad(gameObject);
-        // Load reads saved data only while Data is null; Start later replaces Data with defaults.
+        // Load reads saved data only while Data is null; Start later fills in defaults for the keys
+        // it lacks.
         Load();
     }
 
@@ -455,7 +456,8 @@ public class Player : Singleton<Player>
     }
 
     /// <summary>
-    /// Starts from zeroed defaults so every getter finds its key before the server replies.
+    /// Lays the loaded profile over zeroed defaults so every getter finds its key before the server
+    /// replies.
     /// </summary>
     void Start()
     {
@@ -469,6 +471,10 @@ public class Player : Singleton<Player>
         boo.Add("rankPoints", 0d);
         boo.Add("rank", 0d);
         boo.Add("pro", 0d);
+        foreach (var pair in Data)
+        {
+            boo[pair.Key] = pair.Value;
+        }
         MapData(boo);
         GoldFriends = new PlayerAccount[0];
 
@@ -525,7 +531,7 @@ public class Player : Singleton<Player>
             boo.Add("tokens", (int)response["tokens"].Number);
             boo.Add("exp", (int)response["exp"].Number);
             boo.Add("rankPoints", (int)response["rankPoints"].Number);
-            boo.Add("pro", ParseUser.CurrentUser.Get<bool>("pro"));
+            boo.Add("pro", ParseUser.CurrentUser.Get<bool>("pro") ? 1 : 0);
             // The gold friends and the current collection come with the player record.
             CallOnMainThread(() =>
             {
@@ -555,8 +561,8 @@ public class Player : Singleton<Player>
         var queryA = ParseObject.GetQuery("Versus").WhereEqualTo("userA", ParseUser.CurrentUser);
         var queryB = ParseObject.GetQuery("Versus").WhereEqualTo("userB", ParseUser.CurrentUser);
         var query = ParseObject.GetQuery("Versus").Or(new ParseQuery<ParseObject>[] { queryA, queryB });
-        // updatedVersusCount is raised from the task continuation, not through the main-thread
-        // queue.
+        // updatedVersusCount is raised through the main-thread queue, since its listeners touch Unity
+        // objects.
         query.CountAsync().ContinueWith(q =>
             {
                 if (q.Exception != null)
@@ -564,10 +570,13 @@ public class Player : Singleton<Player>
                     return;
                 }
                 int count = q.Result;
-                if (updatedVersusCount != null)
+                CallOnMainThread(() =>
                 {
-                    updatedVersusCount(count); 
-                }
+                    if (updatedVersusCount != null)
+                    {
+                        updatedVersusCount(count); 
+                    }
+                });
             });
     }
 

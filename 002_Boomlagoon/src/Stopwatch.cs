@@ -29,6 +29,10 @@ public class Stopwatch : TimeManagement
 
     public override void Update()
     {
+        if (StartTime < 0)
+        {
+            return;
+        }
         base.Update();
         // At most one trigger fires per frame, measured from the start time.
         if (triggerTimeIndex < triggerTimes.Count && (Time.time - StartTime) >= triggerTimes[triggerTimeIndex])

@@ -65,7 +65,7 @@ public class TimeManagement
     {
         if (oneSecondPassed != null)
         {
-            if ((int)(Time.time) != previousSecond)
+            if ((int)(Time.time * Time.timeScale) != previousSecond)
             {
                 previousSecond = (int)(Time.time * Time.timeScale);
                 oneSecondPassed(this, previousSecond);

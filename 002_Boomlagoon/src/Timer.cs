@@ -76,10 +76,11 @@ public class Timer : TimeManagement
         base.Update();
         if (triggerTimeIndex < triggerTimes.Count)
         {
-            // Triggers count down: a trigger of 10 fires once 10 seconds or fewer remain.
-            if (TimeLeft <= triggerTimes[triggerTimeIndex])
+            // Triggers count down from the largest: a trigger of 10 fires once 10 seconds or fewer
+            // remain.
+            if (TimeLeft <= triggerTimes[triggerTimes.Count - 1 - triggerTimeIndex])
             {
-                timeTriggered(triggerTimes[triggerTimeIndex], triggerTimeIndex);
+                timeTriggered(triggerTimes[triggerTimes.Count - 1 - triggerTimeIndex], triggerTimeIndex);
                 triggerTimeIndex++;
             }
         }

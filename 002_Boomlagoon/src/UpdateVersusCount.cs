@@ -19,4 +19,8 @@ public class UpdateVersusCount : MonoBehaviour {
     void Start () {
 		Player.Instance.updatedVersusCount += Initialized;
     }
+
+    void OnDestroy () {
+		Player.Instance.updatedVersusCount -= Initialized;
+    }
 }

@@ -28,7 +28,10 @@ public class OnlineTests : GameTest
 	{
 		StartToTitle();
 		Assert.False(Enabled("VersusButton"));
+		int thread = 0;
+		Player.Instance.updatedVersusCount += count => thread = Environment.CurrentManagedThreadId;
 		LogIn();
+		Assert.Equal(Environment.CurrentManagedThreadId, thread);
 		Assert.False(Shown("FacebookLoginButton"));
 		Assert.True(Enabled("VersusButton"));
 		Assert.Equal("100 Coins", Text("Main/Coins"));
@@ -140,6 +143,11 @@ public class OnlineTests : GameTest
 		Assert.Equal(100, Player.Instance.Coins);
 		Click("NoticeButton");
 		Assert.Equal("Title", Application.loadedLevelName);
+
+		Click("BasicButton");
+		Click("ConfirmPowerups");
+		Assert.Equal("Disconnected", Text("NoticeUI/Title"));
+		Assert.Equal(100, Player.Instance.Coins);
 		Directory.Delete(store);
 	}
 }

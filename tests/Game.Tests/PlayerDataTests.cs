@@ -38,8 +38,14 @@ public class PlayerDataTests : GameTest
 	public void FacebookAndDeviceServices()
 	{
 		StartToTitle();
-		LogIn();
 		FacebookDB fb = FacebookDB.Instance;
+		int heard = 0;
+		EngineHost.Run(() => fb.Login(error => heard++));
+		Wait(1);
+		LogIn();
+		Assert.Equal(1, heard);
+		fb.UserInfo["verified"] = true;
+		Assert.Equal("True", fb.Verified);
 		List<Dictionary<string, string>> scores = null;
 		FacebookDB.friendScoresComplete += s => scores = s;
 		EngineHost.Run(() => fb.GetScores(2));
@@ -91,18 +97,24 @@ public class PlayerDataTests : GameTest
 		a.SetAchievementCount("Speller", 2);
 		Assert.False(a.IsAchievementUnlocked("Speller"));
 		a.SetAchievementCount("Speller", 3);
+		PlayerPrefs.SetString("Player", "{\"coins\":40}");
+		PlayerPrefs.Save();
 		StartToTitle();
+		Assert.Equal(40, Player.Instance.Coins);
 		a = AchievementObject.Instance;
 		Assert.True(a.IsAchievementUnlocked("Speller"));
 		EngineHost.Run(() => a.ShowAchievement("Ten words!", 50));
 		Wait(0.1f);
 		Assert.Equal("AchievementShow", a.GetComponent<Animation>().playing);
 		Assert.Equal("50 Coins Earned", a.CoinsText.text);
+		Assert.Equal(a.TextPositionSide.width, a.AchievementText.width);
 
 		Stopwatch watch = new Stopwatch();
 		List<float> fired = new List<float>();
 		watch.timeTriggered = (t, i) => fired.Add(t);
 		foreach (float t in new[] { 1, 3, 2, 0.5f }) watch.TriggerTime(t);
+		watch.Update();
+		Assert.Empty(fired);
 		int runs = 0;
 		TimedGameAction.TimeEvent(() => runs++, 1);
 		watch.Start();

@@ -64,18 +64,39 @@ public class RoundRulesTests : GameTest
 		int completed = 0, ticks = 0;
 		timer.Completed = () => completed++;
 		timer.oneSecondPassed += (sender, time) => ticks++;
+		System.Collections.Generic.List<float> fired = new System.Collections.Generic.List<float>();
+		timer.timeTriggered = (time, index) => fired.Add(time);
+		timer.TriggerTime(1);
+		timer.TriggerTime(2);
 		Assert.Throws<System.Exception>(() => timer.Start());
 		timer.Length = 2;
 		timer.Start();
 		timer.AddTime(1);
 		Assert.Equal(1, ticks);
-		for (int i = 0; i < 70; i++)
+		for (int i = 0; i < 30; i++)
 		{
 			EngineHost.Frame();
 			timer.Update();
 		}
+		Assert.Equal(new[] { 2f }, fired);
+		for (int i = 0; i < 40; i++)
+		{
+			EngineHost.Frame();
+			timer.Update();
+		}
+		Assert.Equal(new[] { 2f, 1f }, fired);
 		Assert.Equal(1, completed);
 		Assert.Equal(0, timer.TimeLeft);
+		Assert.InRange(ticks, 3, 5);
+
+		Time.timeScale = 2;
+		ticks = 0;
+		timer.Start();
+		for (int i = 0; i < 20; i++)
+		{
+			EngineHost.Frame();
+			timer.Update();
+		}
 		Assert.InRange(ticks, 3, 5);
 	}
 }

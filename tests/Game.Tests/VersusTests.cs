@@ -98,11 +98,11 @@ public class VersusTests : GameTest
 		Click("VictoryCloseButton");
 		Click("VersusButton");
 		Wait(1);
-		Assert.Equal(new[] { "Friend's Turn", "Win/Loss: 0/1" }, new[] { Friends()[0].myTurn.text, Friends()[0].myWinLoss.text });
+		Assert.Equal(new[] { "Friend's Turn", "Win/Loss: 1/0" }, new[] { Friends()[0].myTurn.text, Friends()[0].myWinLoss.text });
 
 		StartAs(0);
 		ben = Friends()[0];
-		Assert.Equal(new[] { "It's your turn!", "Win/Loss: 1/0" }, new[] { ben.myTurn.text, ben.myWinLoss.text });
+		Assert.Equal(new[] { "It's your turn!", "Win/Loss: 0/1" }, new[] { ben.myTurn.text, ben.myWinLoss.text });
 		Assert.Equal(new[] { true, false, false }, Friends().Select(f => f.Me.isGoldFriend));
 		Play("bear", 0, 1, 2, 3);
 		Assert.Equal("40\\500", Text("PlayerScore/Value"));
