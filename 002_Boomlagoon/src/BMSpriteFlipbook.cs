@@ -29,6 +29,7 @@ public class BMSpriteFlipbook : MonoBehaviour
 		if (sprite == null)
 		{
 			Debug.LogWarning ("You have left the sprite for the flipbook empty.");
+			enabled = false;
 			return;
 		}
 
@@ -74,6 +75,7 @@ public class BMSpriteFlipbook : MonoBehaviour
 				if (y >= sprite.height)
 				{
 					Logger.Error("The end frame is larger than the actual frame count.");
+					System.Array.Resize(ref frames, i);
 					break;
 				}
 			}

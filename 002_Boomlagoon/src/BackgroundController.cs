@@ -7,10 +7,10 @@ public class BackgroundController : MonoBehaviour {
 
 	void Update () {
 		// The integer Random.Range excludes its max: values 1 to 99, so about a 1-in-99 chance
-		// each frame. Index runs from 1 to Count-2.
+		// each frame. Index runs over the whole list.
 		int random = Random.Range(1,100);
 		if (random == 50) {
-			int index = Random.Range(1,bubbles.Count - 1);
+			int index = Random.Range(0,bubbles.Count);
 			bubbles[index].Play();
 		}
 	}

@@ -16,7 +16,7 @@ public class EnergizePower : Powerup {
             return false;
         }
         
-        countdown = 5;
+        countdown = wordCountToStop;
         SceneSingleton<WordProcessor>.Instance.successfulWord += SuccessfulWord;
         energizeParticles.SetActive(true);
         Disable();

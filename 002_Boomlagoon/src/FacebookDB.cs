@@ -216,9 +216,8 @@ public class FacebookDB: MonoBehaviour {
 		{
 			if(userInfo.ContainsKey("timezone"))
 			{
-				// int.Parse takes whole numbers only, so a timezone whose text has a decimal part
-				// throws FormatException.
-				return int.Parse(userInfo["timezone"].ToString());
+				// A half-hour offset such as 5.5 is cut to its whole hours.
+				return (int)double.Parse(userInfo["timezone"].ToString());
 			}
 			
 			return 0;
@@ -263,7 +262,10 @@ public class FacebookDB: MonoBehaviour {
 	
 	public void PublishLogin(Action callback = null)
 	{
-		FacebookManager.reauthorizationSucceededEvent += callback;
+		// The callback hears of the reauthorization once.
+		Action published = null;
+		published = () => { FacebookManager.reauthorizationSucceededEvent -= published; if(callback != null) callback(); };
+		FacebookManager.reauthorizationSucceededEvent += published;
 		string[] permissions = (new List<string>(writePermissions)).ToArray();
 		FacebookAndroid.reauthorizeWithPublishPermissions(permissions, FacebookSessionDefaultAudience.Everyone);
 	}

@@ -37,6 +37,7 @@ public class Facebooker
 	}
 	
 	void CheckUserData (Dictionary<string, object> info) {
+		FacebookDB.InfoRequestSucceeded -= CheckUserData;
         
 		if(string.IsNullOrEmpty(ParseUser.CurrentUser.Email)){
 			ParseUser.CurrentUser.Email = FacebookDB.Instance.Email;
@@ -73,6 +74,7 @@ public class Facebooker
 	}
 	
 	void LoginCallback(string error) {
+		FacebookDB.Instance.userInfoReceived -= LoginCallback;
 		if(!string.IsNullOrEmpty(error)) {
 			return;	
 		}

@@ -353,7 +353,7 @@ public class Game : SceneSingleton<Game>
                                                   "Buy Coins",
                                                   "Play Basic",
                                                   ShowBuyCoinsMenu,
-                                                  BeginCountdown);
+                                                  GoToBasic);
             }
             else  //Server Error, allow user to reconnect.
             {
@@ -371,7 +371,7 @@ public class Game : SceneSingleton<Game>
 
 	void SwitchGameMode(RoundType roundType)
 	{
-        PrepareNextRound(roundType, Game.Friend);
+        PrepareNextRound(roundType);
         // Reloading the current scene runs Awake and Start again, which pick up the prepared
         // NextRoundType.
         Application.LoadLevel(Application.loadedLevel);
@@ -415,9 +415,9 @@ public class Game : SceneSingleton<Game>
 
         dict.Add("gameVersion", Singleton<WordLab>.Instance.Version);
 
-        // The seed is sent only when a friend exists without a positive seed, meaning this player
-        // created it.
-        if (Friend != null && Friend.seed <= 0)
+        // The seed is sent only in a versus round whose friend has no positive seed, meaning this
+        // player created it.
+        if (TypeOfRound == RoundType.Versus && Friend != null && Friend.seed <= 0)
         {
             dict.Add("seed", Game.Seed);
         }

@@ -335,7 +335,7 @@ public class Player : Singleton<Player>
     }
 
     /// <summary>
-    /// Replaces the list contents and returns the first sale; an empty array makes Sales[0] throw.
+    /// Replaces the list contents and returns the first sale, or null for an empty array.
     /// </summary>
     public Sale SetSales(JSONArray salesJson)
     {
@@ -352,7 +352,7 @@ public class Player : Singleton<Player>
             Sales.Add(new Sale(item.Obj));
         }
 
-        return Sales[0];
+        return Sales.Count > 0 ? Sales[0] : null;
     }
 
     public void RedeemPurchase()
@@ -567,6 +567,7 @@ public class Player : Singleton<Player>
             {
                 if (q.Exception != null)
                 {
+                    UnityEngine.Debug.LogException(q.Exception);
                     return;
                 }
                 int count = q.Result;

@@ -16,9 +16,10 @@ public class RandomRotation : MonoBehaviour
 	
 	void Update () 
 	{
-	    // Each frame adds a random 1–5 degree turn per axis, so spin rate follows frame rate.
-	    transform.Rotate(Vector3.forward * Random.Range(1f,5f));
-	    transform.Rotate(Vector3.up * Random.Range(1f,5f));
-	    transform.Rotate(Vector3.right * Random.Range(1f,5f));
+	    // Each frame adds a random 1–5 degree turn per axis, times that axis's speed, so spin rate
+	    // follows frame rate.
+	    transform.Rotate(Vector3.forward * Random.Range(1f,5f) * zSpeed);
+	    transform.Rotate(Vector3.up * Random.Range(1f,5f) * ySpeed);
+	    transform.Rotate(Vector3.right * Random.Range(1f,5f) * xSpeed);
 	}
 }

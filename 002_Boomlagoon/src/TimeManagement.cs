@@ -24,8 +24,7 @@ public class TimeManagement
         StartTime = -1;
     }
     /// <summary>
-    /// Keeps triggerTimes in ascending order. A time not larger than some existing entry is never
-    /// inserted; e.g. with 5 and 10 stored, adding 3 does nothing.
+    /// Keeps triggerTimes in ascending order; e.g. with 5 and 10 stored, adding 3 puts it first.
     /// </summary>
     public void TriggerTime(float time)
     {
@@ -34,9 +33,9 @@ public class TimeManagement
             triggerTimes.Add(time);
             return;
         }
-        for (int i = triggerTimes.Count - 1; i >= 0; --i)
+        for (int i = triggerTimes.Count - 1; i >= -1; --i)
         {
-            if (triggerTimes[i] < time)
+            if (i < 0 || triggerTimes[i] < time)
             {
                 triggerTimes.Insert(i + 1, time);
                 break;

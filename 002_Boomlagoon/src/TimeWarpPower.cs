@@ -4,12 +4,14 @@ using Parse;
 public class TimeWarpPower : Powerup {
 	public int secondsToAdd = 10;
 	/// <summary>
-	/// Static, so the use count is shared by every TimeWarpPower instance.
+	/// Static, so the use count is shared by every TimeWarpPower instance; each round's power
+	/// resets it when it wakes.
 	/// </summary>
 	static int currentCount = 0;
 
 	void Awake () {
 		Name = "Time_Warp";
+		currentCount = 0;
 	}
 
 	public override bool Execute ()

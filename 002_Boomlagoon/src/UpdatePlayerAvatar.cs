@@ -33,6 +33,7 @@ public class UpdatePlayerAvatar : MonoBehaviour {
 	
 	void OnDestroy () {
 		Player.Instance.avatarChanged -= SetupAvatar;
+		FacebookDB.InfoRequestSucceeded -= FacebookDB_InfoRequestSucceeded;
 	}
 	
 }

@@ -95,6 +95,11 @@ public class OnlineTests : GameTest
 		Click("ReplayButton");
 		Click("ConfirmPowerups");
 		Assert.Equal("Insufficient Funds", Text("ConfirmUI/Title"));
+		Click("CancelButton");
+		Assert.Equal(new object[] { Game.RoundType.Basic, Game.State.PickingPowerups }, new object[] { Game.Instance.TypeOfRound, Game.Instance.state });
+		EngineHost.Run(() => { Game.PrepareNextRound(Game.RoundType.Master); Application.LoadLevel("Play"); });
+		Wait(1);
+		Click("ConfirmPowerups");
 		Click("ConfirmButton");
 		Assert.Equal("Title", Application.loadedLevelName);
 		Click("PlayButton");

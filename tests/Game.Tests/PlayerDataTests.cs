@@ -18,7 +18,7 @@ public class PlayerDataTests : GameTest
 		Assert.Equal(new[] { "Bag of Coins", "Handful of Coins", "Bag of Coins" }, p.PurchasedItems.Select(v => v.Obj["name"].Str));
 		Sale sale = p.SetSales(JSONArray.Parse("[{\"id\":2,\"sku\":\"\",\"name\":\"\",\"description\":\"\",\"market_text\":\"\",\"image_asset_name\":\"\",\"cost\":0.5,\"coin_cost\":250.7,\"quantity\":2,\"start\":1,\"end\":9}]"));
 		Assert.Equal(250, sale.coinCost);
-		Assert.Throws<ArgumentOutOfRangeException>(() => p.SetSales(new JSONArray()));
+		Assert.Null(p.SetSales(new JSONArray()));
 		Assert.False(p.AreThereSales);
 
 		EngineHost.Run(() => p.Login(JSONObject.Parse("{\"facebook_id\":\"fb:100001234560001\",\"coins\":40,\"avatar_frame\":\"gold,1\"}")));
@@ -44,8 +44,9 @@ public class PlayerDataTests : GameTest
 		Wait(1);
 		LogIn();
 		Assert.Equal(1, heard);
+		fb.UserInfo["timezone"] = 5.5;
 		fb.UserInfo["verified"] = true;
-		Assert.Equal("True", fb.Verified);
+		Assert.Equal(new object[] { 5, "True" }, new object[] { fb.Timezone, fb.Verified });
 		List<Dictionary<string, string>> scores = null;
 		FacebookDB.friendScoresComplete += s => scores = s;
 		EngineHost.Run(() => fb.GetScores(2));
@@ -119,7 +120,7 @@ public class PlayerDataTests : GameTest
 		TimedGameAction.TimeEvent(() => runs++, 1);
 		watch.Start();
 		for (int i = 0; i < 70; i++) { Wait(0.05f); watch.Update(); }
-		Assert.Equal(new[] { 1f, 2f, 3f }, fired);
+		Assert.Equal(new[] { 0.5f, 1f, 2f, 3f }, fired);
 		Assert.Equal(1, runs);
 
 		AnimationEventActivator hooks = new GameObject("Hooks").AddComponent<AnimationEventActivator>();

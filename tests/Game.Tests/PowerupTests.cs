@@ -88,5 +88,13 @@ public class PowerupTests : GameTest
 		Click("TimeWarp");
 		Assert.False(Usable("TimeWarp"));
 		Assert.Equal(5, PowerupManager.Instance.PowerupTraces.Count);
+
+		EngineHost.Run(() => Application.LoadLevel("Play"));
+		Wait(1);
+		BasicRoundTests.GoOffline();
+		BasicRoundTests.BoardOf("bear");
+		float left = Game.Instance.Timer.TimeLeft;
+		Click("TimeWarp");
+		Assert.InRange(Game.Instance.Timer.TimeLeft - left, 9, 10);
 	}
 }
