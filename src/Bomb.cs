@@ -21,15 +21,15 @@ public class Bomb : Powerup {
         }
 
         // Randomly select one of the obstructed cubes for our explosion
-        Cube cubeToLoad = obstructions[Random.Range(0, obstructions.Length)];
+        Cube targetCube = obstructions[Random.Range(0, obstructions.Length)];
 
         // Play the explosion
-        explosionParticles.transform.position = cubeToLoad.transform.position - Vector3.forward;
+        explosionParticles.transform.position = targetCube.transform.position - Vector3.forward;
         explosionParticles.SetActive(true);
 
         // Build up the replacement list
-        System.Collections.Generic.List<Cube> replacementList = new System.Collections.Generic.List<Cube>(SceneSingleton<GameGrid>.Instance.FindSurrounding(cubeToLoad));
-        replacementList.Add(cubeToLoad);
+        System.Collections.Generic.List<Cube> replacementList = new System.Collections.Generic.List<Cube>(SceneSingleton<GameGrid>.Instance.FindSurrounding(targetCube));
+        replacementList.Add(targetCube);
         SceneSingleton<WordProcessor>.Instance.ResetSelection();
 
         // Execute the power

@@ -89,13 +89,13 @@ public class FriendGrid : MonoBehaviour
                     if ("fb:" + friends[i].account.FacebookId == round.Obj["facebook_id"].Str) {
                         friends[i].seed = (int) round.Obj["seed"].Number;
 
-                        var chlngType = (int)round.Obj["turn"].Number;
+                        var roundTurn = (int)round.Obj["turn"].Number;
                         // Set if this data is on A or B and if its the current or past matches
                         if (Parse.ParseUser.CurrentUser.ObjectId == round.Obj["account_id_a"].Str) {
                             // As side A, turn 1 means a current match with both scores read and
                             // the friend not to move; any other value is a past match marked as
                             // the friend's turn.
-                            if (chlngType == 1) {
+                            if (roundTurn == 1) {
                                 // current
                                 friends[i].score = (int) currentB["score"].Number;
                                 friends[i].turn = false;
@@ -121,7 +121,7 @@ public class FriendGrid : MonoBehaviour
                         } else { // This friend data is on B
                             // As side B, turn 2 marks a current match; the scores come from the
                             // opposite sides.
-                            if (chlngType == 2) {
+                            if (roundTurn == 2) {
                                 // current
                                 friends[i].score = (int) currentA["score"].Number;
                                 friends[i].turn = false;

@@ -169,17 +169,17 @@ public class GoldFriendGrid : MonoBehaviour {
 	
     private GoldFriendButton FriendGridSpawn(PulledFacebookFriend friend, bool isVisible = true)
     {
-        GameObject temp = Instantiate(friendPrefab) as GameObject;
+        GameObject newButton = Instantiate(friendPrefab) as GameObject;
 
-        GoldFriendButton gFriend = temp.GetComponent<GoldFriendButton>();
+        GoldFriendButton gFriend = newButton.GetComponent<GoldFriendButton>();
 
         gFriend.Initialize(friend);
 
-        temp.transform.parent = transform;
+        newButton.transform.parent = transform;
 		
 		// Adds to the prefab's own local position after re-parenting, stacking buttons by the
 		// accumulated offset.
-		temp.transform.localPosition +=  Vector3.up * currentOffset;
+		newButton.transform.localPosition +=  Vector3.up * currentOffset;
 		
 		currentOffset +=offset;
 		
@@ -189,12 +189,12 @@ public class GoldFriendGrid : MonoBehaviour {
 			
 			// Puts the view-more control one button spacing below the newest visible button.
 			if(previousObj)
-				viewMoreObject.transform.position = temp.transform.position + (temp.transform.position - previousObj.transform.position);
+				viewMoreObject.transform.position = newButton.transform.position + (newButton.transform.position - previousObj.transform.position);
 		}
 		else
 		{
-			unViewedObjects.Add(temp);
-			temp.SetActive(false);
+			unViewedObjects.Add(newButton);
+			newButton.SetActive(false);
 		}
 		
 		if(currentViewIndex == maxViewIndex)
@@ -202,7 +202,7 @@ public class GoldFriendGrid : MonoBehaviour {
 		else
 			viewMoreObject.SetActive(true);
 		
-		previousObj = temp;
+		previousObj = newButton;
 		
 		return gFriend;
 	}

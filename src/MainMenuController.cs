@@ -11,7 +11,7 @@ public class MainMenuController : MonoBehaviour
 	/// <summary>
 	/// Delay in seconds before the bubbles reappear after returning to main.
 	/// </summary>
-	private const float DEFAULT = 1.0f;
+	private const float BUBBLES_REAPPEAR_DELAY = 1.0f;
 	private const float SMOOTHTIME = 1.0f;
 
 	public enum MainMenuSection { Main, Options, Purchase, PlayModes, ToTheLab };
@@ -96,7 +96,7 @@ public class MainMenuController : MonoBehaviour
 			// Stopping any pending coroutine first keeps quick back-and-forth slides from stacking
 			// several bubble timers.
 			StopCoroutine("DelayTurnOnBubbles");
-			StartCoroutine("DelayTurnOnBubbles", DEFAULT);
+			StartCoroutine("DelayTurnOnBubbles", BUBBLES_REAPPEAR_DELAY);
 			StartMenuTween();
 		}
 	}
@@ -109,7 +109,7 @@ public class MainMenuController : MonoBehaviour
 			_endPos = MainPosition.transform.localPosition;
 			_isTransitioning = true;
 			StopCoroutine("DelayTurnOnBubbles");
-			StartCoroutine("DelayTurnOnBubbles", DEFAULT );
+			StartCoroutine("DelayTurnOnBubbles", BUBBLES_REAPPEAR_DELAY );
 			StartMenuTween();
 		}
 	}

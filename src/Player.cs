@@ -22,7 +22,7 @@ public class Player : Singleton<Player>
     public event IntUpdateEvent updatedCoinCount;
     public event IntUpdateEvent updatedRank;
 
-    public const string FANPAGE_URL = "287576381374866";
+    public const string FANPAGE_ID = "287576381374866";
 
     // data
     public JSONObject Data { get; private set; } // Last received JSON
@@ -230,15 +230,15 @@ public class Player : Singleton<Player>
     /// </summary>
     public void SetGoldFriends(JSONArray friends)
     {
-        List<PlayerAccount> ll = new List<PlayerAccount>();
+        List<PlayerAccount> accounts = new List<PlayerAccount>();
         foreach (var item in friends)
         {
             if (!string.IsNullOrEmpty(item.Str))
             {
-                ll.Add(new PlayerAccount(string.Empty, item.Str.TrimStart("fb:".ToCharArray())));
+                accounts.Add(new PlayerAccount(string.Empty, item.Str.TrimStart("fb:".ToCharArray())));
             }
         }
-        GoldFriends = ll.ToArray();
+        GoldFriends = accounts.ToArray();
         if (GoldFriends.Length > 0)
         {
             StartCoroutine(GetFriendsFBData());
@@ -253,7 +253,7 @@ public class Player : Singleton<Player>
 
     /// <summary>
     /// Friends are fetched one at a time: name first, then the square picture. A failed picture
-    /// still calls SetImageCritical, with null.
+    /// still calls SetImage, with null.
     /// </summary>
     IEnumerator GetFriendsFBData()
     {
@@ -276,7 +276,7 @@ public class Player : Singleton<Player>
             {
                 avatar = www.texture;
             }
-            friend.SetImageCritical(avatar);
+            friend.SetImage(avatar);
         }
     }
 
@@ -461,21 +461,21 @@ public class Player : Singleton<Player>
     /// </summary>
     void Start()
     {
-        JSONObject boo = new JSONObject();
-        boo.Add("username", string.Empty);
-        boo.Add("account_id", 0d);
-        boo.Add("facebook_id", string.Empty);
-        boo.Add("coins", 0d);
-        boo.Add("tokens", 0d);
-        boo.Add("exp", 0d);
-        boo.Add("rankPoints", 0d);
-        boo.Add("rank", 0d);
-        boo.Add("pro", 0d);
+        JSONObject defaults = new JSONObject();
+        defaults.Add("username", string.Empty);
+        defaults.Add("account_id", 0d);
+        defaults.Add("facebook_id", string.Empty);
+        defaults.Add("coins", 0d);
+        defaults.Add("tokens", 0d);
+        defaults.Add("exp", 0d);
+        defaults.Add("rankPoints", 0d);
+        defaults.Add("rank", 0d);
+        defaults.Add("pro", 0d);
         foreach (var pair in Data)
         {
-            boo[pair.Key] = pair.Value;
+            defaults[pair.Key] = pair.Value;
         }
-        MapData(boo);
+        MapData(defaults);
         GoldFriends = new PlayerAccount[0];
 
         ParseCloud.CallFunctionAsync<string>("initializeGame", new Dictionary<string, object>())
@@ -523,15 +523,15 @@ public class Player : Singleton<Player>
             }
 
             JSONObject response = JSONObject.Parse(t.Result);
-            JSONObject boo = new JSONObject();
-            boo.Add("username", ParseUser.CurrentUser.Username);
-            boo.Add("account_id", ParseUser.CurrentUser.ObjectId);
-            boo.Add("facebook_id", FacebookDB.Instance.FacebookID);
-            boo.Add("coins", (int)response["coins"].Number);
-            boo.Add("tokens", (int)response["tokens"].Number);
-            boo.Add("exp", (int)response["exp"].Number);
-            boo.Add("rankPoints", (int)response["rankPoints"].Number);
-            boo.Add("pro", ParseUser.CurrentUser.Get<bool>("pro") ? 1 : 0);
+            JSONObject profile = new JSONObject();
+            profile.Add("username", ParseUser.CurrentUser.Username);
+            profile.Add("account_id", ParseUser.CurrentUser.ObjectId);
+            profile.Add("facebook_id", FacebookDB.Instance.FacebookID);
+            profile.Add("coins", (int)response["coins"].Number);
+            profile.Add("tokens", (int)response["tokens"].Number);
+            profile.Add("exp", (int)response["exp"].Number);
+            profile.Add("rankPoints", (int)response["rankPoints"].Number);
+            profile.Add("pro", ParseUser.CurrentUser.Get<bool>("pro") ? 1 : 0);
             // The gold friends and the current collection come with the player record.
             CallOnMainThread(() =>
             {
@@ -542,8 +542,8 @@ public class Player : Singleton<Player>
             // The rank passed in is the rankPoints value from the response.
             Action<int> rankPointsSet = rank =>
             {
-                boo.Add("rank", rank);
-                MapData(boo);
+                profile.Add("rank", rank);
+                MapData(profile);
 
                 if (updatedRank != null)
                 {

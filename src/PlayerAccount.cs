@@ -24,7 +24,7 @@ public class PlayerAccount {
 		FacebookId = fbid;
 	}
 	
-    public void SetImageCritical(Texture2D img) {
+    public void SetImage(Texture2D img) {
         this.image = img;
     }
 

@@ -241,7 +241,7 @@ public class ResultsUI : MonoBehaviour
         PlayerWordsContainer.SetActive(true);
         OpponentsWordsContainer.SetActive(true);
 
-        // Subscribed before racking starts so the end of RackUpCoins reaches this handler; it
+        // Subscribed before racking starts so the end of RackUpVersusScore reaches this handler; it
         // removes itself on the first call.
         FinishedRacking += OnVersusFinishedRacking;
 
@@ -254,7 +254,7 @@ public class ResultsUI : MonoBehaviour
 
         // Counts the player's total from the earlier score up by this round's score, e.g. 40 to 65
         // out of 120.
-        StartCoroutine(RackUpCoins(PlayerScoreSlider, PlayerScoreLabel, obj.Friend.playersScore,
+        StartCoroutine(RackUpVersusScore(PlayerScoreSlider, PlayerScoreLabel, obj.Friend.playersScore,
             obj.Friend.playersScore + obj.Score, SceneSingleton<Game>.Instance.VSMaximumPoints, 1.2f));
 
         RemoveMultiplayerPreviousWords();
@@ -401,7 +401,7 @@ public class ResultsUI : MonoBehaviour
     /// Does not touch rackingAmounts, so when it ends alone the count is zero and FinishedRacking
     /// can fire.
     /// </summary>
-    private IEnumerator RackUpCoins(UISlider slider, UILabel label, int from, int to, int max, float duration)
+    private IEnumerator RackUpVersusScore(UISlider slider, UILabel label, int from, int to, int max, float duration)
     {
         var difference = (to - from) / duration;
         var currentScore = (float) from;

@@ -24,7 +24,7 @@ public class ScoreManager : SceneSingleton<ScoreManager>
     /// Scoring looks up each character directly, so a character not in this table throws
     /// KeyNotFoundException.
     /// </summary>
-    private Dictionary<char, int> randomStringScores = new Dictionary<char, int>()
+    private Dictionary<char, int> letterScores = new Dictionary<char, int>()
 	{
 		{'a', 3},
 		{'b', 6},
@@ -147,7 +147,7 @@ public class ScoreManager : SceneSingleton<ScoreManager>
     {
         var score = 0;
         foreach (var c in word)
-            score += randomStringScores[c];
+            score += letterScores[c];
 
         if (word.Length > letterCountScores.Length)
             score += letterCountScores[letterCountScores.Length - 1];

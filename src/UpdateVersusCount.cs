@@ -8,7 +8,7 @@ public class UpdateVersusCount : MonoBehaviour {
     /// A count of zero leaves the badge's parent as it is; any other count shows it with the
     /// number.
     /// </summary>
-    private void Initialized( int count ) {
+    private void VersusCountUpdated( int count ) {
 		if( count == 0 ) {
 			return;
 		}
@@ -17,10 +17,10 @@ public class UpdateVersusCount : MonoBehaviour {
     }
 
     void Start () {
-		Player.Instance.updatedVersusCount += Initialized;
+		Player.Instance.updatedVersusCount += VersusCountUpdated;
     }
 
     void OnDestroy () {
-		Player.Instance.updatedVersusCount -= Initialized;
+		Player.Instance.updatedVersusCount -= VersusCountUpdated;
     }
 }

@@ -261,7 +261,7 @@ public static class Scenes
 		Label("Label", rate, "Rate Us");
 		GameObject like = Button("LikeUsButton", options);
 		LikeUsButton likeUs = like.AddComponent<LikeUsButton>();
-		likeUs.GoogleUrl = "https://www.facebook.com/" + Player.FANPAGE_URL;
+		likeUs.GoogleUrl = "https://www.facebook.com/" + Player.FANPAGE_ID;
 		like.GetComponent<UIButton>().onClick.Add(Call(likeUs, "LikeButtonClick"));
 		like.AddComponent<LikeUsText>().label = Label("Label", like, "Like Us");
 
@@ -394,14 +394,14 @@ public static class Scenes
 
 		PowerupManager manager = Add<PowerupManager>("PowerupManager", null);
 		manager.uiCamera = camera.GetComponent<Camera>();
-		GameObject grid0 = powerups.PowerupGrid.gameObject;
-		Bomb bomb = Power<Bomb>("Bomb", grid0);
+		GameObject powerupGrid = powerups.PowerupGrid.gameObject;
+		Bomb bomb = Power<Bomb>("Bomb", powerupGrid);
 		bomb.explosionParticles = Particles("Explosion", camera, false).gameObject;
-		EnergizePower energize = Power<EnergizePower>("Energize", grid0);
+		EnergizePower energize = Power<EnergizePower>("Energize", powerupGrid);
 		energize.energizeParticles = Particles("EnergizeParticles", camera, false).gameObject;
-		MultiplierX5Power multiplier = Power<MultiplierX5Power>("MultiplierX5", grid0);
+		MultiplierX5Power multiplier = Power<MultiplierX5Power>("MultiplierX5", powerupGrid);
 		multiplier.explosionParticles = Particles("MultiplierParticles", camera, false).gameObject;
-		manager.powerups = new Powerup[] { bomb, energize, multiplier, Power<ShufflePower>("Shuffle", grid0), Power<TimeWarpPower>("TimeWarp", grid0), Power<VowelsPower>("Vowels", grid0) };
+		manager.powerups = new Powerup[] { bomb, energize, multiplier, Power<ShufflePower>("Shuffle", powerupGrid), Power<TimeWarpPower>("TimeWarp", powerupGrid), Power<VowelsPower>("Vowels", powerupGrid) };
 
 		PrizeUI prize = Add<PrizeUI>("PrizeUI", camera);
 		prize.PrizeLabel = Label("PrizeLabel", prize.gameObject);

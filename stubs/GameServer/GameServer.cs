@@ -200,7 +200,7 @@ public static class GameServer
 		string text = words as string;
 		if (text != null)
 		{
-			try { words = text.TrimStart().StartsWith("[") ? Store.Net(JsonDocument.Parse(text).RootElement) : text.Split(','); }
+			try { words = text.TrimStart().StartsWith("[") ? Store.FromJson(JsonDocument.Parse(text).RootElement) : text.Split(','); }
 			catch (JsonException) { return null; }
 		}
 		IEnumerable list = words as IEnumerable;

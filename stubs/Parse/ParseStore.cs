@@ -30,7 +30,7 @@ namespace Parse
 				if (db == null || loadedFrom != FilePath)
 				{
 					loadedFrom = FilePath;
-					db = File.Exists(loadedFrom) ? (Dictionary<string, object>)Net(JsonDocument.Parse(File.ReadAllText(loadedFrom)).RootElement) : new Dictionary<string, object>();
+					db = File.Exists(loadedFrom) ? (Dictionary<string, object>)FromJson(JsonDocument.Parse(File.ReadAllText(loadedFrom)).RootElement) : new Dictionary<string, object>();
 				}
 				return db;
 			}
@@ -150,13 +150,13 @@ namespace Parse
 			return list != null ? list.Select(Decode).ToList() : v;
 		}
 
-		internal static object Net(JsonElement e)
+		internal static object FromJson(JsonElement e)
 		{
 			long l;
 			switch (e.ValueKind)
 			{
-				case JsonValueKind.Object: return e.EnumerateObject().ToDictionary(p => p.Name, p => Net(p.Value));
-				case JsonValueKind.Array: return e.EnumerateArray().Select(Net).ToList();
+				case JsonValueKind.Object: return e.EnumerateObject().ToDictionary(p => p.Name, p => FromJson(p.Value));
+				case JsonValueKind.Array: return e.EnumerateArray().Select(FromJson).ToList();
 				case JsonValueKind.String: return e.GetString();
 				case JsonValueKind.Number: return e.TryGetInt64(out l) ? (object)l : e.GetDouble();
 				case JsonValueKind.True: return true;
