@@ -22,10 +22,8 @@ public class BBundleAtlasReferenceLoader : BBundleLoader
 			Transform ReplacementObject = BBundleManager.Instance.GetAssetOfType(AtlasReplacementName, typeof(Transform)) as Transform;
 			
 			
-			UIAtlas Replacement = ReplacementObject.GetComponent<UIAtlas>();
-			
 			// NGUI then draws sprites that reference this atlas from the downloaded one.
-			_thisAtlas.replacement = Replacement;
+			_thisAtlas.replacement = ReplacementObject.GetComponent<UIAtlas>();
 		}
 	
 	}

@@ -22,9 +22,7 @@ public class BBundleTextAssetLoader : BBundleLoader
 	protected override void LoadedAsset ()
 	{
 		// The direct cast throws if the asset found is not a TextAsset.
-		TextAsset TextAssetCache = (TextAsset)BBundleManager.Instance.GetAssetOfType(TextAssetName, typeof(TextAsset));
-		
-		Data = TextAssetCache.text;
+		Data = ((TextAsset)BBundleManager.Instance.GetAssetOfType(TextAssetName, typeof(TextAsset))).text;
 		
 		
 

@@ -80,7 +80,7 @@ public class BMSpriteFlipbook : MonoBehaviour
 				}
 			}
 
-			frames[i] = new SpriteFrame(startFrame + i, new Rect((int)x, (int)y, spriteRect.width, spriteRect.height));
+			frames[i] = new SpriteFrame(startFrame + i, new Rect(x, y, spriteRect.width, spriteRect.height));
 		}
 	}
 

@@ -144,7 +144,7 @@ public class EtceteraDB : MonoBehaviour
 
     private void AndroidNotificationsRecieved(string notification)
     {
-        Logger.Log(new object[]{"Recieved Notification: " + notification});
+        Logger.Log("Recieved Notification: " + notification);
     }
 
 }

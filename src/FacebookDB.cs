@@ -547,7 +547,7 @@ public class FacebookDB: MonoBehaviour {
 					// FacebookID is empty and never equals a non-empty id.
 					if(friendDic["id"] == FacebookID)
 					{
-						userInfo["score"] = friendDic["score"].ToString(); //overwrite the current scores
+						userInfo["score"] = friendDic["score"]; //overwrite the current scores
 					}
 				}
 			}

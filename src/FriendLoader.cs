@@ -21,7 +21,7 @@ public class FriendLoader : MonoBehaviour {
                 loadSpinner.SetActive(true);
             }
         } else {
-            ReceivedFriends(friendJsonCache as JSONObject);
+            ReceivedFriends(friendJsonCache);
             if (loadSpinner)
             {
                 loadSpinner.SetActive(false);

@@ -11,7 +11,7 @@ public class GoToPlay : MonoBehaviour {
 	/// no round is prepared or loaded.
 	/// </summary>
 	private void OnClick () {
-		if (roundType == Game.RoundType.Master && Player.Instance.Coins < 100) {
+		if (roundType == Game.RoundType.Master && Player.Instance.Coins < Game.MASTER_ROUND_COST) {
 			PersistentUI.Instance.ShowConfirm("Insufficient Funds", "You do not have enough coins to play Master (ranked) mode. You can get coins by playing Basic or by purchasing them. What would you like to do?", "Buy Coins", "Cancel",
                 cameraController.GoToStore );
 			return;

@@ -296,7 +296,6 @@ public class Player : Singleton<Player>
         WWW www = new WWW("https://graph.facebook.com/" + fbid + "/picture?type=square");
         yield return www;
         Logger.Log(www.url);
-        Texture2D avatar = null;
         if (www.error == null)
         {
             Avatar = www.texture;
@@ -613,7 +612,7 @@ public class Player : Singleton<Player>
         Data["facebook_id"].Str = Data["facebook_id"].Str.TrimStart("fb:".ToCharArray());
         Save();
         GetMyImageFromFBID();
-        FacebookDB.Instance.GraphRequest("me/likes/287576381374866", json =>
+        FacebookDB.Instance.GraphRequest("me/likes/" + FANPAGE_ID, json =>
         {
             // On a null reply the like state is left as it was.
             if (json == null)

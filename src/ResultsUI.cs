@@ -248,7 +248,7 @@ public class ResultsUI : MonoBehaviour
         // Shows "score\max"; the backslash is the literal separator used on both labels.
         OpponentScoreLabel.text = obj.Friend.score + @"\" + SceneSingleton<Game>.Instance.VSMaximumPoints;
         // Cast to float so the slider gets a fraction, e.g. 30 of 120 gives 0.25 rather than 0.
-        OpponentScoreSlider.value = (float) obj.Friend.score / (float) SceneSingleton<Game>.Instance.VSMaximumPoints;
+        OpponentScoreSlider.value = (float) obj.Friend.score / SceneSingleton<Game>.Instance.VSMaximumPoints;
 
         PowerUpCostsLabel.text = obj.PowerUpCosts.ToString();
 

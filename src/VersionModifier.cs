@@ -8,7 +8,6 @@ public class VersionModifier : MonoBehaviour {
 	/// </summary>
 	void Awake () {
 		// get our UILabel component
-		var myLabel = GetComponent<UILabel>();
-		myLabel.text = WordLab.Instance.Version;
+		GetComponent<UILabel>().text = WordLab.Instance.Version;
 	}
 }

@@ -326,8 +326,7 @@ public static class Scenes
 		grid = Add<GameGrid>("GameGrid", camera);
 		grid.transform.localPosition = new Vector3(0, 100, -100);
 		GameObject cube = Obj("Cube", null);
-		BoxCollider box = cube.AddComponent<BoxCollider>();
-		box.size = new Vector3(90, 90, 90);
+		cube.AddComponent<BoxCollider>().size = new Vector3(90, 90, 90);
 		cube.AddComponent<Cube>().letterLabel = Label("Letter", cube);
 		grid.cubePrefab = EngineHost.Prefab(cube);
 		GameObject cubeCamera = Obj("CubeCamera", grid.gameObject);

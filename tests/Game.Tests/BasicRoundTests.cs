@@ -8,7 +8,7 @@ public class BasicRoundTests : GameTest
 	internal static void BoardOf(string letters)
 	{
 		EngineHost.Run(() => SceneSingleton<GameGrid>.Instance.CreateCustomGrid(letters.PadRight(25, 'z').ToCharArray()));
-		Wait(5);
+		Wait(Game.COUNTDOWN_TIMER);
 		Assert.Equal(Game.State.Playing, Game.Instance.state);
 	}
 

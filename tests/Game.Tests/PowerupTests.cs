@@ -23,14 +23,14 @@ public class PowerupTests : GameTest
 		Click("SubmitButton");
 
 		Click("Vowels");
-		Assert.True(Enumerable.Range(0, 25).Count(i => "aeiou".Contains(Cube(i).Letter)) >= 3);
+		Assert.True(Enumerable.Range(0, 25).Count(i => "aeiou".Contains(Cube(i).Letter)) >= VowelsPower.REPLACE_COUNT);
 		Click("TimeWarp");
 		Assert.Equal(80, Player.Instance.Coins);
-		Wait(3);
+		Wait(PowerupManager.POWERUP_INTERVAL_WAIT_TIME);
 		float left = Game.Instance.Timer.TimeLeft;
 		Click("TimeWarp");
 		Assert.InRange(Game.Instance.Timer.TimeLeft - left, 9, 10);
-		Wait(3);
+		Wait(PowerupManager.POWERUP_INTERVAL_WAIT_TIME);
 		string letters = Board();
 		Click("Shuffle");
 		Assert.Equal(letters, Board());
@@ -58,7 +58,7 @@ public class PowerupTests : GameTest
 
 		Click("Energize");
 		Assert.False(Usable("Energize"));
-		Wait(3);
+		Wait(PowerupManager.POWERUP_INTERVAL_WAIT_TIME);
 		Click("MultiplierX5");
 		Assert.Single(PowerupManager.Instance.PowerupTraces);
 		for (int i = 0; i < 5; i++)
@@ -76,15 +76,15 @@ public class PowerupTests : GameTest
 
 		GameGrid.Instance.ReplaceCubes(GameGrid.Instance.FindObstructions(), true, null);
 		Cube(12).MakeObstruction();
-		Wait(3);
+		Wait(PowerupManager.POWERUP_INTERVAL_WAIT_TIME);
 		Click("Bomb");
 		Assert.Empty(GameGrid.Instance.FindObstructions());
 		Assert.Equal(28 + 30 + 4, ScoreManager.Instance.Score);
 		Assert.True(Shown("Explosion"));
 
-		Wait(3);
+		Wait(PowerupManager.POWERUP_INTERVAL_WAIT_TIME);
 		Click("TimeWarp");
-		Wait(3);
+		Wait(PowerupManager.POWERUP_INTERVAL_WAIT_TIME);
 		Click("TimeWarp");
 		Assert.False(Usable("TimeWarp"));
 		Assert.Equal(5, PowerupManager.Instance.PowerupTraces.Count);
