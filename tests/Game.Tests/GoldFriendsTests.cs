@@ -46,7 +46,7 @@ public class GoldFriendsTests : GameTest
 		GoldFriendGrid grid = Object.FindObjectOfType<GoldFriendGrid>();
 		for (int i = 0; i < 20; i++) grid.Populate(new PulledFacebookFriend("Friend " + i, "2000" + i));
 		EngineHost.Run(grid.Begin);
-		Assert.Equal(GoldFriendGrid.MAX_VIEWED_FRIENDS, Listed().Length);
+		Assert.Equal(15, Listed().Length);
 		Click("ViewMoreButton");
 		Assert.Equal(23, Listed().Length);
 		Assert.False(Shown("ViewMoreButton"));

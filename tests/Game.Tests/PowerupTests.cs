@@ -23,7 +23,7 @@ public class PowerupTests : GameTest
 		Click("SubmitButton");
 
 		Click("Vowels");
-		Assert.True(Enumerable.Range(0, 25).Count(i => "aeiou".Contains(Cube(i).Letter)) >= VowelsPower.REPLACE_COUNT);
+		Assert.True(Enumerable.Range(0, 25).Count(i => "aeiou".Contains(Cube(i).Letter)) >= 3);
 		Click("TimeWarp");
 		Assert.Equal(80, Player.Instance.Coins);
 		Wait(PowerupManager.POWERUP_INTERVAL_WAIT_TIME);

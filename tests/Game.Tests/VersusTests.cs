@@ -71,7 +71,7 @@ public class VersusTests : GameTest
 		StartAs(1);
 		EngineHost.Key(KeyCode.Space);
 		EngineHost.Key(KeyCode.Space);
-		Assert.Equal(FriendGrid.MAX_VIEWED_FRIENDS, Friends().Length);
+		Assert.Equal(15, Friends().Length);
 		Click("ViewMoreButton");
 		Assert.Equal(30, Friends().Length);
 		Click("ViewMoreButton");
